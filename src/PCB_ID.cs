@@ -10,4 +10,13 @@ namespace ObleNia
         public const byte MR_USB_HOST = 0x22;
         public const byte PC = 0x0A;
     }
+
+    /// <summary>
+    /// Device IDs of the two products, as the settings (DEV_ID) and the config files hold them.
+    /// </summary>
+    public enum DEVICES_ID
+    {
+        MR_EXP = 7,
+        MR_ULT = 8
+    }
 }

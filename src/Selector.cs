@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace ObleNia
 {
@@ -24,6 +25,15 @@ namespace ObleNia
     }
 
 
+
+    public class DeviceList
+    {
+        public List<Device> DeviceParameterList = new List<Device>
+        {
+            new Device("18F45K22", 0x2AA, 0x40, 0x40, 0x8000, 0x600),
+            new Device("18F47K42", 0x6CA0, 0x80, 0x80, 0x20000, 0x2000)
+        };
+    }
 
     public static class Microcontroller
     {

@@ -95,7 +95,7 @@ namespace ObleNia
                 foreach (string dir in subDirs)
                 {
                     // Keeps only the last path segment, the folder name itself.
-                    comboBoxSW_Vers.Items.Add(dir.Substring(dir.LastIndexOf("\\") + 1));
+                    comboBoxSW_Vers.Items.Add(Path.GetFileName(dir));
                 }
 
 
@@ -333,7 +333,7 @@ namespace ObleNia
             {
                 foreach (string pathFile in filesInFolder)
                 {
-                    string fileName = pathFile.Substring(pathFile.LastIndexOf("\\") + 1);
+                    string fileName = Path.GetFileName(pathFile);
                     string ext = fileName.Substring(fileName.LastIndexOf(".") + 1);
 
                     string[] splits = fileName.Split('.');
