@@ -252,6 +252,18 @@ namespace ObleNia
             radioButtonUSB.Enabled = radioButtonRS232.Enabled = !comHandler.opened;
         }
 
+        /// <summary>
+        /// F12 opens the settings dialog.
+        /// </summary>
+        private void Form1_KeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.F12)
+            {
+                set = new FormSetting(this);
+                set.ShowDialog();
+            }
+        }
+
         private void comboBoxPort_SelectedIndexChanged(object sender, EventArgs e)
         {
             com = comboBoxPort.SelectedItem.ToString();
@@ -524,7 +536,17 @@ namespace ObleNia
             }
             if(chB_1Port.Checked)
             {
-                Win32DeviceMgmt.Devices = Win32DeviceMgmt.GetAllCOMPorts();
+                try
+                {
+                    Win32DeviceMgmt.Devices = Win32DeviceMgmt.GetAllCOMPorts();
+                }
+                catch (Exception)
+                {
+                    // The next tick asks whether to switch the automatic COM port off.
+                    Win32DeviceMgmt.ExceptionEvent = true;
+                    timerSelectScannTxtBox.Enabled = true;
+                    return;
+                }
                 string[] ports = new string[] { };
                 int j = 0;
                 foreach (Win32DeviceMgmt.DeviceInfo device in Win32DeviceMgmt.Devices)
@@ -674,6 +696,8 @@ namespace ObleNia
                 if (!(comHandler.opened) && !txtScan.Focused)
                     txtScan.Select();
             comboBoxPort.Enabled = btnRefresh.Enabled = !chB_1Port.Checked;
+            txtScan.Visible = label7.Visible = ObleNia.Properties.Settings.Default.START_WITH_SCANNER;
+            comboBoxDeviceType.Enabled = comboBoxSW_Vers.Enabled = !ObleNia.Properties.Settings.Default.START_WITH_SCANNER;
             findeComPortListChanges( );
         }
 

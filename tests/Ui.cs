@@ -30,6 +30,7 @@ namespace ObleNia.Tests
             Properties.Settings.Default.Reset();
             Boxes.Clear();
             Answer = DialogResult.No;
+            Win32DeviceMgmt.ExceptionEvent = false;
             var closer = new System.Windows.Forms.Timer { Interval = 50 };
             closer.Tick += (s, e) =>
             {
