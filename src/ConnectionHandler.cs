@@ -651,10 +651,6 @@ namespace ObleNia
 
                         break;
                 }
-                if (transmitQueue != null && transmitQueue.Count == 0)
-                {
-                    StopTimeMesurement();
-                }
             }
         }
 

@@ -21,6 +21,7 @@ namespace ObleNia.Tests
     {
         public static readonly List<string> Boxes = new List<string>();
         public static DialogResult Answer = DialogResult.No;
+        static System.Windows.Forms.Timer closer;
 
         /// <summary>
         /// Default settings, no boxes seen, and a timer that closes each message box with Answer.
@@ -31,7 +32,8 @@ namespace ObleNia.Tests
             Boxes.Clear();
             Answer = DialogResult.No;
             Win32DeviceMgmt.ExceptionEvent = false;
-            var closer = new System.Windows.Forms.Timer { Interval = 50 };
+            if (closer != null) closer.Dispose();
+            closer = new System.Windows.Forms.Timer { Interval = 50 };
             closer.Tick += (s, e) =>
             {
                 foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())

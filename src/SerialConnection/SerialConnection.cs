@@ -44,9 +44,10 @@ namespace SerialConnection
         private byte[] ringBuffer;
         /// <summary>
         /// The buffer is empty when the two indices are equal; the writer advances inPointer and
-        /// the reader advances outPointer, each wrapping at RING_BUFFER_SIZE.
+        /// the reader advances outPointer, each wrapping at RING_BUFFER_SIZE. Volatile, so that the
+        /// reader sees a byte only after it is stored, also on processors that reorder stores.
         /// </summary>
-        int inPointer = 0, outPointer = 0;
+        volatile int inPointer = 0, outPointer = 0;
 
         /// <summary>
         /// Creates the receive thread here but starts it only in Connect, so a handler that never
