@@ -87,15 +87,12 @@ namespace BoardStub
                     data = p.Take(6).Concat(new byte[] { 1 }).ToArray();
                     break;
                 case 0xEA: // WriteExternEEPROM
-                    Write(extEeprom, Le32(p, 0), p, 8, Le32(p, 4));
+                case 0xEC: // WriteExtFlash
+                    Write(command == 0xEA ? extEeprom : extFlash, Le32(p, 0), p, 8, Le32(p, 4));
                     data = new byte[] { 1 };
                     break;
                 case 0xEB: // EraseExtFlash
                     extFlash.Clear();
-                    break;
-                case 0xEC: // WriteExtFlash
-                    Write(extFlash, Le32(p, 0), p, 8, Le32(p, 4));
-                    data = new byte[] { 1 };
                     break;
                 case 0xF0: // EraseDeviceConfig
                     extEeprom.Clear();
