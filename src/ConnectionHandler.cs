@@ -316,8 +316,10 @@ namespace ObleNia
                     if (transmittThread != null && transmittThread.ThreadState != System.Threading.ThreadState.Aborted)
                         transmittThread.Abort();
 
-
-                    if (receivingThread.ThreadState == System.Threading.ThreadState.Aborted && transmittThread.ThreadState == System.Threading.ThreadState.Aborted)
+                    // Waits for both threads to end before the port is released.
+                    receivingThread.Join();
+                    transmittThread.Join();
+                    if (!receivingThread.IsAlive && !transmittThread.IsAlive)
                     {
                         serialport.SerialBreak(false);
 
@@ -394,7 +396,7 @@ namespace ObleNia
                         {
                             b = new byte[frameIx - 3];
                             Array.Copy(frameBuffer, b, b.Length);
-                            ReciveData_Queue.Enqueue(b);
+                            lock (ReciveData_Queue) ReciveData_Queue.Enqueue(b);
                             TransmitEnable = true;
                         }
                     }
@@ -500,7 +502,9 @@ namespace ObleNia
                             }
                         }
                         catch (Exception)
-                        { }
+                        {
+                            Display.Text = device + "Error: command 1";
+                        }
                         break;
 
 
@@ -609,6 +613,7 @@ namespace ObleNia
                         }
                         else
                         {
+                            lock (transmitQueue)
                             if (transmitQueue.Count == 0 ||
                                 (transmitQueue.Count != 0 && transmitQueue[0] != null && transmitQueue[0][3] != 0xEA))
                             {
@@ -906,7 +911,8 @@ namespace ObleNia
 
             while (ReciveData_Queue.Count > 0)
             {
-                byte[] response = ReciveData_Queue.Dequeue();
+                byte[] response;
+                lock (ReciveData_Queue) response = ReciveData_Queue.Dequeue();
 
                 EvaluateResponse(response);
             }
@@ -1018,7 +1024,8 @@ namespace ObleNia
 
                     if (checkTimeout && Timeout > TIMEOUT)
                     {
-                        if (repeatCommand > 2)
+                        // Sent again up to twice; the timer then reports the timeout.
+                        if (repeatCommand < 2)
                         {
                             Timeout = 0;
                             repeatCommand++;
@@ -1035,6 +1042,7 @@ namespace ObleNia
                     {
                         if (opened)
                         {
+                            lock (transmitQueue)
                             if (transmitQueue.Count > 0){
                                 TransmitEnable = false;
 

@@ -53,9 +53,8 @@ namespace ObleNia
                     // empty.
                     if (txt != null && DeviceAssignmentList != null && DeviceAssignmentList.Count != 0)
                     {
-                        // One entry per distinct folder name, so a folder shared by several
-                        // article numbers is loaded once. Only the first devID seen for a name is
-                        // kept.
+                        // One entry per distinct folder name and devID, so a folder shared by several
+                        // article numbers of one device is loaded once.
                         List<SourceFolderAssignment> l = new List<SourceFolderAssignment>();
 
                         foreach (DeviceAssignment a in DeviceAssignmentList)
@@ -65,7 +64,7 @@ namespace ObleNia
 
                             foreach (SourceFolderAssignment sf in l)
                             {
-                                if (cda.Source.Name == sf.Name)
+                                if (cda.Source.Name == sf.Name && cda.Source.devID == sf.devID)
                                 {
                                     b_add = false;
                                     break;
@@ -104,8 +103,7 @@ namespace ObleNia
 
                                 // Each assignment takes the handler objects by reference from the
                                 // matching loaded folder, so assignments sharing a folder share
-                                // the same handler instances. A folder whose deduplicated devID
-                                // differs from this device keeps its own empty handlers.
+                                // the same handler instances.
                                 switch (cda.Source.devID)
                                 {
                                     // MR_EXPERT

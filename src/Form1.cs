@@ -716,12 +716,13 @@ namespace ObleNia
             }
             // The redundancy check uses begin and end both shifted by the offset, so it tests the
             // target range of the copy. With the defaults 0x000..0x0FF and offset 0x100 that is
-            // 0x100..0x1FF. The result is only reported in the error branch below.
-            bool configUpdateRequest = SourceData.Source.Config.RedundancyAreaIsFree(chB_DuplicateConfig.Checked,
+            // 0x100..0x1FF. It applies when the config is written (config or images chosen); a
+            // taken area stops the run and is reported in the error branch below.
+            bool configUpdateRequest = SourceData.Source.Config.RedundancyAreaIsFree(chB_DuplicateConfig.Checked && (ObleNia.Properties.Settings.Default.CONFIG_CHECKED || ObleNia.Properties.Settings.Default.IMAGES_CHECKED),
                                                                                     (int)numConfigBegin.Value + (int)numConfigOffset.Value, 
                                                                                     (int)numConfigEnd.Value + (int)numConfigOffset.Value);
 
-            if (comHandler.serialport != null && comHandler.opened && SourceData.Source.HMI.hexData != null)
+            if (comHandler.serialport != null && comHandler.opened && SourceData.Source.HMI.hexData != null && configUpdateRequest)
             {
                 comHandler.LoadingError = false;
                 txtDisplay.ForeColor = Color.Black;
@@ -1029,7 +1030,7 @@ namespace ObleNia
         {
             Properties.Settings.Default.BASIS_BTL_VERS_1_0 = rB_BasisVers1_0.Checked ? true : false;
             Properties.Settings.Default.Save();
-            Images.EXT_FLASH_DATA_SIZE = Properties.Settings.Default.BASIS_BTL_VERS_1_0 ? 4 * 1024 : 16 * 1024;
+            Images.EXT_FLASH_DATA_SIZE = Properties.Settings.Default.BASIS_BTL_VERS_1_0 ? 4 * 1024 : 32 * 1024;
         }
 
         #region MyProgrammInputBox
@@ -1069,7 +1070,9 @@ namespace ObleNia
                 inputForm.Controls.AddRange(new Control[] { promptLabel, inputTextBox, okButton });
 
                 DialogResult result = inputForm.ShowDialog();
-                return result == DialogResult.OK ? inputTextBox.Text : null;
+                string text = inputTextBox.Text;
+                inputForm.Dispose();
+                return result == DialogResult.OK ? text : null;
             }
         }
         #endregion

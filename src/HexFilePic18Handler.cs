@@ -73,12 +73,14 @@ namespace ObleNia
                         if (byteArray == null)
                         {
                             hexData = null;
+                            streamReader.Close();
                             MessageBox.Show("Hex file is corrupt!");
                             return false;
                         }
                         if (!verifyCheckSumm(byteArray))
                         {
                             hexData = null;
+                            streamReader.Close();
                             MessageBox.Show("Hex file is corrupt!");
                             return false;
                         }

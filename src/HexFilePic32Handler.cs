@@ -171,12 +171,13 @@ namespace ObleNia
             // SourcePath holds the resource name here, not a file path.
             SourcePath = source;
             flashMemory = dataListToFlashMemory(hexData);
-            return true;
+            if (flashMemory == null) hexData = null;
+            return flashMemory != null;
         }
 
         /// <summary>
-        /// On any rejected record, hexData is set to null and false is returned. SourcePath keeps
-        /// its previous value in that case.
+        /// On any rejected record, also one outside every segment, hexData is set to null and
+        /// false is returned. SourcePath keeps its previous value on a corrupt record.
         /// </summary>
         public Boolean Load(String source)
         {
@@ -197,12 +198,14 @@ namespace ObleNia
                         if (byteArray == null)
                         {
                             hexData = null;
+                            streamReader.Close();
                             MessageBox.Show("Hex file is corrupt!");
                             return false;
                         }
                         if (!verifyCheckSumm(byteArray))
                         {
                             hexData = null;
+                            streamReader.Close();
                             MessageBox.Show("Hex file is corrupt!");
                             return false;
                         }
@@ -230,7 +233,8 @@ namespace ObleNia
             SourcePath = source;
 
             flashMemory = dataListToFlashMemory(hexData);
-            return true;
+            if (flashMemory == null) hexData = null;
+            return flashMemory != null;
         }
 
         /// <summary>

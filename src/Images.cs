@@ -32,7 +32,7 @@ namespace ObleNia
 
             try
             {
-                bR = new BinaryReader(File.Open(source, FileMode.Open));
+                bR = new BinaryReader(File.OpenRead(source));
                 long length = bR.BaseStream.Length;
 
                 // The local copy is used in place of the static field so the arithmetic below runs
@@ -58,6 +58,7 @@ namespace ObleNia
             }
             catch (Exception ex)
             {
+                if (bR != null) bR.Close();
                 MessageBox.Show("Error beim Dateiladen:" + Environment.NewLine + ex.Message);
                 SourcePath = "";
                 ret = false;

@@ -401,16 +401,15 @@ namespace ObleNia
                                     {
                                         file = datensatz.HexFilePic32_HMI;
 
-                                        file.DeviceType = deviceType;
-                                        file.HardwareID = HW_Id;
-                                        file.Path = pathFile;
-
                                         try
                                         {
                                             file.Vers1 = int.Parse(splits[VERSION_HW]);
-                                            // A file counts only when its version part parses; a
-                                            // second file of the same kind overwrites the first
-                                            // and raises the count to 2, so the check fails.
+                                            file.DeviceType = deviceType;
+                                            file.HardwareID = HW_Id;
+                                            file.Path = pathFile;
+                                            // A file counts and fills the record only when its
+                                            // version part parses; a second such file of the same
+                                            // kind raises the count to 2, so the check fails.
                                             anz_HexFilePic32_HMI++;
                                         }
                                         catch (FormatException) { }
@@ -420,13 +419,12 @@ namespace ObleNia
                                     {
                                         file = datensatz.HexFilePic32_USB_Host;
 
-                                        file.DeviceType = deviceType;
-                                        file.HardwareID = HW_Id;
-                                        file.Path = pathFile;
-
                                         try
                                         {
                                             file.Vers1 = int.Parse(splits[VERSION_HW]);
+                                            file.DeviceType = deviceType;
+                                            file.HardwareID = HW_Id;
+                                            file.Path = pathFile;
                                             anz_HexFilePic32_USB_Host++;
                                         }
                                         catch (FormatException) { }
@@ -436,13 +434,12 @@ namespace ObleNia
                                     {
                                         file = datensatz.HexFilePic18;
 
-                                        file.DeviceType = deviceType;
-                                        file.HardwareID = HW_Id;
-                                        file.Path = pathFile;
-
                                         try
                                         {
                                             file.Vers1 = int.Parse(splits[VERSION_HW]);
+                                            file.DeviceType = deviceType;
+                                            file.HardwareID = HW_Id;
+                                            file.Path = pathFile;
                                             anz_HexFilePic18++;
                                         }
                                         catch (FormatException) { }
@@ -455,13 +452,12 @@ namespace ObleNia
                                     {
                                         file = datensatz.Images;
 
-                                        file.DeviceType = deviceType;
-                                        file.HardwareID = HW_Id;
-                                        file.Path = pathFile;
-
                                         try
                                         {
                                             file.Vers1 = int.Parse(splits[VERSION_HW]);
+                                            file.DeviceType = deviceType;
+                                            file.HardwareID = HW_Id;
+                                            file.Path = pathFile;
                                             anz_Images++;
                                         }
                                         catch (FormatException) { }
@@ -479,13 +475,12 @@ namespace ObleNia
                                     {
                                         file = datensatz.Config;
 
-                                        file.DeviceType = deviceType;
-                                        file.HardwareID = HW_Id;
-                                        file.Path = pathFile;
-
                                         try
                                         {
                                             file.Vers1 = int.Parse(splits[VERSION_HW]);
+                                            file.DeviceType = deviceType;
+                                            file.HardwareID = HW_Id;
+                                            file.Path = pathFile;
                                             anz_Config++;
                                         }
                                         catch (FormatException) { }

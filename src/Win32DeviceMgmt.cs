@@ -106,9 +106,8 @@ namespace ObleNia
                 IntPtr.Zero,
                 DIGCF_DEVICEINTERFACE | DIGCF_PRESENT);
 
-            // SetupDiGetClassDevs reports failure with INVALID_HANDLE_VALUE (-1), so this zero
-            // test does not catch every failure.
-            if (deviceInfoSet == IntPtr.Zero)
+            // SetupDiGetClassDevs reports failure with INVALID_HANDLE_VALUE (-1).
+            if (deviceInfoSet == IntPtr.Zero || deviceInfoSet == new IntPtr(-1))
             {
                 throw new Exception("Failed to get device information set for the COM ports");
             }

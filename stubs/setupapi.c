@@ -2,13 +2,15 @@
  * (setupapi.dll, Setupapi, advapi32.dll), built as libsetupapi.so, libSetupapi.so and
  * libadvapi32.so for Mono to load from LD_LIBRARY_PATH. The present COM devices come from the
  * text file named by SETUPAPI_DEVICES, one line a device: port name;description;hardware id.
- * Without that file the device list can't be read, as SetupDiGetClassDevs then fails. */
+ * Without that file the device list can't be read: SetupDiGetClassDevs then returns
+ * INVALID_HANDLE_VALUE, as SetupAPI does on failure. */
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 
 #define FIELD 256
+#define INVALID_HANDLE_VALUE ((void *)-1)
 
 struct device { char port[FIELD], description[FIELD], id[FIELD]; };
 struct device_set { int count; struct device *devices; };
@@ -28,7 +30,7 @@ void *SetupDiGetClassDevs(void *class_guid, uint32_t enumerator, void *parent, u
     struct device_set *set;
     char line[3 * FIELD];
 
-    if (!file) return NULL;
+    if (!file) return INVALID_HANDLE_VALUE;
     set = calloc(1, sizeof *set);
     while (fgets(line, sizeof line, file)) {
         char *first = strchr(line, ';'), *second = first ? strchr(first + 1, ';') : NULL;
@@ -46,7 +48,7 @@ void *SetupDiGetClassDevs(void *class_guid, uint32_t enumerator, void *parent, u
 
 int SetupDiEnumDeviceInfo(struct device_set *set, int index, struct devinfo_data *data)
 {
-    if (index < 0 || index >= set->count) return 0;
+    if (set == INVALID_HANDLE_VALUE || index < 0 || index >= set->count) return 0;
     data->dev_inst = index;
     return 1;
 }
@@ -95,6 +97,7 @@ int RegCloseKey(char *key)
 
 int SetupDiDestroyDeviceInfoList(struct device_set *set)
 {
+    if (set == INVALID_HANDLE_VALUE) return 0;
     free(set->devices);
     free(set);
     return 1;

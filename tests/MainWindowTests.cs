@@ -56,6 +56,21 @@ namespace ObleNia.Tests
         }
 
         [Fact]
+        public void TheBasisBootloaderVersionSetsTheChunkSizeAsTheStartDoes()
+        {
+            Ui.Start();
+            Ui.WorkFolder();
+            using (Form1 form = Ui.Open())
+            {
+                Assert.Equal(32 * 1024, Images.EXT_FLASH_DATA_SIZE);
+                Ui.Get<RadioButton>(form, "rB_BasisVers1_0").Checked = true;
+                Assert.Equal(4 * 1024, Images.EXT_FLASH_DATA_SIZE);
+                Ui.Get<RadioButton>(form, "rB_BasisVers1_1").Checked = true;
+                Assert.Equal(32 * 1024, Images.EXT_FLASH_DATA_SIZE);
+            }
+        }
+
+        [Fact]
         public void UnreadableDeviceListAsksToSwitchTheAutomaticPortOff()
         {
             Ui.Start();

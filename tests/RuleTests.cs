@@ -41,13 +41,43 @@ namespace ObleNia.Tests
         }
 
         [Fact]
-        public void FolderWithOneFileOfEachKindIsAccepted()
+        public void FolderWithOneFileOfEachKindIsAcceptedAndAFileWithoutVersionIsPassedOver()
         {
-            string[] files = Directory.GetFiles(Path.Combine(Ui.WorkFolder(), "V1"));
+            string v1 = Path.Combine(Ui.WorkFolder(), "V1");
+            string[] files = Directory.GetFiles(v1).Concat(new[] { Path.Combine(v1, "MR.HMI_PIC32.X.11.hex") }).ToArray();
             Datensatz set = SourceLoader.VerifyFolderAndSetData(files, 8);
             Assert.NotNull(set);
             Assert.EndsWith("MR.HMI_PIC32.5.11.hex", set.HexFilePic32_HMI.Path);
             Assert.EndsWith("MR_U.EEPROM.1.0.config", set.Config.Path);
+        }
+
+        [Fact]
+        public void AHexFileThatIsCorruptOrOutsideTheFlashIsRefusedAndLeftFree()
+        {
+            Ui.Start();
+            string file = Path.Combine(Ui.WorkFolder(), "V1", "MR.HMI_PIC32.5.11.hex");
+            string[] good = File.ReadAllLines(file);
+            var hmi = new HexFilePic32Handler(null, "HMI");
+
+            File.WriteAllLines(file, new[] { ":0100000000FE" });
+            Assert.False(hmi.Load(file));
+            File.WriteAllLines(file, new[] { Ui.Record(0, 4, 0x1E, 0x00), Ui.Record(0, 0, 1), Ui.Record(0, 1) });
+            Assert.False(hmi.Load(file));
+            Assert.Null(hmi.hexData);
+            File.WriteAllLines(file, good);
+            Assert.True(hmi.Load(file));
+            Assert.Equal(new[] { "Hex file is corrupt!", "Hex Data entspricht nicht den Flashmemory" }, Ui.Boxes);
+        }
+
+        [Fact]
+        public void AnImageThatAnotherProgramReadsLoads()
+        {
+            Ui.Start();
+            string file = Path.Combine(Ui.WorkFolder(), "V1", "MR.IMAGES.1.0.dat");
+            var images = new Images();
+            using (File.OpenRead(file))
+                Assert.True(images.Load(file));
+            Assert.Equal(File.ReadAllBytes(file), images.Data.Take(5000));
         }
 
         [Theory]

@@ -133,8 +133,10 @@ namespace SerialConnection
 
                     if (serialPort.IsOpen)
                     {
-                        // A Thread object can be started only once, so calling Connect again after
-                        // a Disconnect throws here and the catch returns false.
+                        // A Thread object can be started only once, so a Connect after a
+                        // Disconnect starts a new receive thread.
+                        if (receivingThread.ThreadState != System.Threading.ThreadState.Unstarted)
+                            receivingThread = new Thread(ReceivingThred) { Priority = ThreadPriority.Highest };
                         receivingThread.Start();
                     }
                     else return false;
@@ -153,10 +155,10 @@ namespace SerialConnection
                 {
                     try
                     {
-                        // The port is closed only when the thread reports Aborted right after the
-                        // abort request; otherwise it stays open.
+                        // The port is closed once the aborted receive thread has ended.
                         receivingThread.Abort();
-                        if (receivingThread.ThreadState == System.Threading.ThreadState.Aborted)
+                        receivingThread.Join();
+                        if (!receivingThread.IsAlive)
                         {
                             serialPort.Close();
                         }
@@ -173,8 +175,7 @@ namespace SerialConnection
         //RESET Verbindung
         public bool ResetConn()
         {
-            // Goes through Disconnect and Connect and so depends on the receive thread being
-            // startable again.
+            // Goes through Disconnect and Connect, which starts a new receive thread.
             Disconnect();
             return Connect();
         }
@@ -264,10 +265,10 @@ namespace SerialConnection
             {
                 try
                 {
-                    // Polls the port instead of using the DataReceived event; a zero-length read
-                    // is allowed and is dropped in saveInRingBuffer.
+                    // Polls the port instead of using the DataReceived event. A zero-length read
+                    // is skipped, as it may wait for data (Mono) and so hold up Disconnect.
                     byte[] recData = new byte[serialPort.BytesToRead];
-                    serialPort.Read(recData, 0, recData.Length);
+                    if (recData.Length > 0) serialPort.Read(recData, 0, recData.Length);
 
                     saveInRingBuffer(recData);
                     Thread.Sleep(waiting);
