@@ -98,9 +98,7 @@ namespace ObleNia
                     break;
 
                 case "SW_VERSION":
-                    // Here foundErro being true means success; it is set false on any parse
-                    // failure.
-                    bool foundErro = true;
+                    bool valid = true;
 
                     String[] data = this.Data.Split('.');
 
@@ -118,15 +116,15 @@ namespace ObleNia
                         }
                         catch
                         {
-                            foundErro = false;
+                            valid = false;
                         }
                     }
                     else
                     {
-                        foundErro = false;
+                        valid = false;
                     }
 
-                    if (foundErro == false)
+                    if (valid == false)
                     {
                         intAddress = -1;
                         intNumberOfBytes = -1;

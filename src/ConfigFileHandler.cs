@@ -189,9 +189,9 @@ namespace ObleNia
                     if (!foundErro)
                     {
                         configData = new ConfigData();
-                        int i1 = 0;
+                        int blockLength = 0;
                         byte[] bytes = new byte[flashData.Length];
-                        int startAdrX = 0;
+                        int blockStart = 0;
 
 
                         // Gaps (null) and NO_WRITE bytes both end a block, so each block in
@@ -199,39 +199,39 @@ namespace ObleNia
                         // StartAddress.
                         for (int i = 0; i < flashData.Length; i++)
                         {
-                            // startAdrX is reset on every index while no block is open, so it ends
+                            // blockStart is reset on every index while no block is open, so it ends
                             // up at the first byte of the next run.
-                            if (i1 == 0)
+                            if (blockLength == 0)
                             {
-                                startAdrX = i;
+                                blockStart = i;
                             }
 
                             if (flashData[i] == null)
                             {
-                                if (i1 > 0)
+                                if (blockLength > 0)
                                 {
-                                    byte[] bytes1 = new byte[i1];
-                                    Array.Copy(bytes, bytes1, i1);
-                                    configData.EEPROM_Data.Add(bytes1);
-                                    configData.StartAddress.Add(startAdrX);
-                                    i1 = 0;
+                                    byte[] block = new byte[blockLength];
+                                    Array.Copy(bytes, block, blockLength);
+                                    configData.EEPROM_Data.Add(block);
+                                    configData.StartAddress.Add(blockStart);
+                                    blockLength = 0;
                                 }
                                 continue;
                             }
                             else if (flashData[i].WriteEnable)
                             {
-                                bytes[i1] = flashData[i].Data;
-                                i1++;
+                                bytes[blockLength] = flashData[i].Data;
+                                blockLength++;
                             }
                             else
                             {
-                                if (i1 > 0)
+                                if (blockLength > 0)
                                 {
-                                    byte[] bytes1 = new byte[i1];
-                                    Array.Copy(bytes, bytes1, i1);
-                                    configData.EEPROM_Data.Add(bytes1);
-                                    configData.StartAddress.Add(startAdrX);
-                                    i1 = 0;
+                                    byte[] block = new byte[blockLength];
+                                    Array.Copy(bytes, block, blockLength);
+                                    configData.EEPROM_Data.Add(block);
+                                    configData.StartAddress.Add(blockStart);
+                                    blockLength = 0;
                                 }
                                 continue;
                             }
@@ -239,13 +239,13 @@ namespace ObleNia
 
                         // Flushes a block that runs to the end of the array, since no gap follows
                         // it.
-                        if (i1 > 0)
+                        if (blockLength > 0)
                         {
-                            byte[] bytes1 = new byte[i1];
-                            Array.Copy(bytes, bytes1, i1);
-                            configData.EEPROM_Data.Add(bytes1);
-                            configData.StartAddress.Add(startAdrX);
-                            i1 = 0;
+                            byte[] block = new byte[blockLength];
+                            Array.Copy(bytes, block, blockLength);
+                            configData.EEPROM_Data.Add(block);
+                            configData.StartAddress.Add(blockStart);
+                            blockLength = 0;
                         }
                     }
                 }

@@ -148,18 +148,18 @@ namespace ObleNia
 
             if (serialport == null || this.opened == false)
             {
-                bool portNotExist = false;
+                bool portExists = false;
 
                 foreach (string p in SerialPort.GetPortNames())
                 {
                     if (port == p)
                     {
-                        portNotExist = true;
+                        portExists = true;
                         break;
                     }
                 }
 
-                if (portNotExist == false)
+                if (portExists == false)
                 {
                     MessageBox.Show("Port " + port + " does not exist!");
                     return false;
@@ -198,18 +198,18 @@ namespace ObleNia
 
             if (serialport == null || this.opened == false)
             {
-                bool portNotExist = false;
+                bool portExists = false;
 
                 foreach (string p in SerialPort.GetPortNames())
                 {
                     if (port == p)
                     {
-                        portNotExist = true;
+                        portExists = true;
                         break;
                     }
                 }
 
-                if (portNotExist == false)
+                if (portExists == false)
                 {
                     MessageBox.Show("Port " + port + " does not exist!");
                     return false;
@@ -251,18 +251,18 @@ namespace ObleNia
 
             if (serialport == null || this.opened == false)
             {
-                bool portNotExist = false;
+                bool portExists = false;
 
                 foreach (string p in SerialPort.GetPortNames())
                 {
                     if (port == p)
                     {
-                        portNotExist = true;
+                        portExists = true;
                         break;
                     }
                 }
 
-                if (portNotExist == false)
+                if (portExists == false)
                 {
                     MessageBox.Show("Port " + port + " does not exist!");
                     return false;
@@ -776,19 +776,19 @@ namespace ObleNia
         void EncodeDataPacket(byte[] source, byte[] distination)
         {
             int i;
-            int dataLost = 1;
+            int offset = 1;
             distination[0] = STX;
 
             for (i = 0; i < source.Length; i++)
             {
                 if (source[i] == STX || source[i] == ETX || source[i] == DLE)
                 {
-                    distination[i + dataLost] = DLE;
-                    dataLost++;
-                    distination[i + dataLost] = source[i];
+                    distination[i + offset] = DLE;
+                    offset++;
+                    distination[i + offset] = source[i];
                 }
                 else
-                    distination[i + dataLost] = source[i];
+                    distination[i + offset] = source[i];
             }
 
             distination[distination.Length - 1] = ETX;
@@ -831,13 +831,13 @@ namespace ObleNia
                             currentTime = DateTime.Now - startTime;
                         }
 
-                        int bb = 100 * (numberOfMessagesInQueue - transmitQueue.Count) / numberOfMessagesInQueue;
-                        OperationProgress.Value = bb > 100 ? 100: bb;
+                        int percent = 100 * (numberOfMessagesInQueue - transmitQueue.Count) / numberOfMessagesInQueue;
+                        OperationProgress.Value = percent > 100 ? 100: percent;
 
-                        progresssInProc.Text = bb.ToString() + " %" +
+                        progresssInProc.Text = percent.ToString() + " %" +
                             "Time: " + currentTime.ToString("t");
 
-                        if (currentTime.TotalSeconds > 10 && bb < 10)
+                        if (currentTime.TotalSeconds > 10 && percent < 10)
                         {
                             StopTimeMesurement();
                             TransmitEnable = true;
@@ -859,10 +859,10 @@ namespace ObleNia
                                 currentTime = DateTime.Now - startTime;
                             }
 
-                            int bb = 100 * (numberOfMessagesInQueue - transmitQueue.Count) / numberOfMessagesInQueue;
-                            OperationProgress.Value = bb > 100 ? 100 : bb;
+                            int percent = 100 * (numberOfMessagesInQueue - transmitQueue.Count) / numberOfMessagesInQueue;
+                            OperationProgress.Value = percent > 100 ? 100 : percent;
 
-                            progresssInProc.Text = bb.ToString() + " %" +
+                            progresssInProc.Text = percent.ToString() + " %" +
                                 "Time: " + currentTime.ToString("t");
 
                             Display.Text += Environment.NewLine;
@@ -921,16 +921,16 @@ namespace ObleNia
 
         private void TimeSettingTimer_Tick(object sender, EventArgs e)
         {
-            bool wort;
-            string a;
+            bool timeSet;
+            string setTimeCommand;
             if (TimeSettingTimerCount == 0)
             {
                 if (SetTime_BefehlCount < 20)
                 {
                     if (opened)
                     {
-                        wort = EvaluateResponce_SetTimeCommand();
-                        if (wort == true)
+                        timeSet = EvaluateResponce_SetTimeCommand();
+                        if (timeSet == true)
                         {
                             TimeSettingTimer.Enabled = false;
                             TimeSettingTimerCount = 0;
@@ -938,13 +938,13 @@ namespace ObleNia
                         }
                         else
                         {
-                            a = "SET_TIME " + System.DateTime.Now.ToString("yyyy:MM:dd:HH:mm:ss") + "\r\n";
+                            setTimeCommand = "SET_TIME " + System.DateTime.Now.ToString("yyyy:MM:dd:HH:mm:ss") + "\r\n";
                             if (SetTime_BefehlCount == 0)
-                                Display.Text += "Send: " + a + Environment.NewLine;
+                                Display.Text += "Send: " + setTimeCommand + Environment.NewLine;
                             else
                                 Display.Text += "- ";
 
-                            serialport.Transmit(a);
+                            serialport.Transmit(setTimeCommand);
                         }
 
                     }
@@ -963,18 +963,18 @@ namespace ObleNia
             TimeSettingTimerCount = (TimeSettingTimerCount + 1) % 100;
 
             currentTime = DateTime.Now - startTime;
-            int bb;
+            int percent;
             if (TimeSettingTimer.Enabled == true)
             {
-                bb = 99;
+                percent = 99;
             }
             else
             {
-                bb = 100;
+                percent = 100;
             }
 
 
-            progresssInProc.Text = bb.ToString() + " %" +
+            progresssInProc.Text = percent.ToString() + " %" +
                 "Time: " + currentTime.ToString("t");
 
         }

@@ -132,7 +132,7 @@ namespace ObleNia
         {         
             if (!comHandler.opened)
             {
-                bool loadingCafeteold = true;
+                bool loadingCompleted = true;
                 #region Hier werden die QuellFiles eingelesen...
                 if (ObleNia.Properties.Settings.Default.RELOAD_HMI_HEX)
                 {
@@ -208,11 +208,11 @@ namespace ObleNia
                 // Only the HMI hex data is checked here; the port is not opened without it.
                 if (CurrentSourceFolder == null || CurrentSourceFolder.Source.HMI.hexData == null)
                 {
-                    loadingCafeteold = false;
+                    loadingCompleted = false;
                     MessageBox.Show("Error: Nicht alle Quelldateien sind korrekt geladen!");
                 }
 
-                if (loadingCafeteold)
+                if (loadingCompleted)
                 {
                     int baud = 115200;
                     comHandler.connectToPort(com, baud);
