@@ -20,7 +20,7 @@ namespace ObleNia
 {
     class ConnectionHandler
     {
-        public const byte MyID = 10;
+        public const byte MyID = PCB_ID.PC;
         private const int RING_BUFFER_SIZE = 65536;
 
         const byte STX = 0x02;
@@ -343,7 +343,7 @@ namespace ObleNia
             checkTimeout = false;
             btnLoad.Enabled = false;
 
-            if (Properties.Settings.Default.DEV_ID != 8)
+            if (Properties.Settings.Default.DEV_ID != (int)DEVICES_ID.MR_ULT)
                 Display.ForeColor = LoadingError ? Color.Red : Color.Green;
         }
 
@@ -452,13 +452,13 @@ namespace ObleNia
 
                 switch (response[1])
                 {
-                    case 0x20:
+                    case PCB_ID.MR_HMI:
                         device = "HMI: ";
                         break;
-                    case 0x21:
+                    case PCB_ID.MR_BASIS:
                         device = "Basis: ";
                         break;
-                    case 0x22:
+                    case PCB_ID.MR_USB_HOST:
                         device = "USB-Host: ";
                         break;
                     default:
@@ -476,7 +476,7 @@ namespace ObleNia
 
                         try
                         {
-                            if (response[1] == 0x20 || response[1] == 0x22) // HMI
+                            if (response[1] == PCB_ID.MR_HMI || response[1] == PCB_ID.MR_USB_HOST) // HMI
                             {
                                 if (response.Length == 3 + responseIx)
                                 {
@@ -487,7 +487,7 @@ namespace ObleNia
                                     Display.Text = device + "Error: command 1";
                                 }
                             }
-                            else if (response[1] == 0x21) // Basis
+                            else if (response[1] == PCB_ID.MR_BASIS) // Basis
                             {
                                 size = response[4] << 8 | response[3];
                                 version = response[6].ToString() + "." + response[5].ToString();
@@ -527,7 +527,7 @@ namespace ObleNia
                         switch (response[1])
                         {
 
-                            case 0x20:
+                            case PCB_ID.MR_HMI:
                                 if (flashCRC != null)
                                 {
                                     flashCRC.Add((ushort)((response[2 + responseIx] << 8) | response[1 + responseIx]));
@@ -554,7 +554,7 @@ namespace ObleNia
 
                                 break;
 
-                            case 0x22:
+                            case PCB_ID.MR_USB_HOST:
                                 if (flashCRC_USB_Host != null)
                                 {
                                     flashCRC_USB_Host.Add((ushort)((response[2 + responseIx] << 8) | response[1 + responseIx]));
@@ -615,7 +615,7 @@ namespace ObleNia
                         {
                             lock (transmitQueue)
                             if (transmitQueue.Count == 0 ||
-                                (transmitQueue.Count != 0 && transmitQueue[0] != null && transmitQueue[0][3] != 0xEA))
+                                (transmitQueue.Count != 0 && transmitQueue[0] != null && transmitQueue[0][3] != (byte)Command.WriteExternEEPROM))
                             {
                                 if (Display.Text.IndexOf(errMsg) == -1)
                                     Display.Text += device + "Ext. EEPROM ist erfolgreich geladen" + Environment.NewLine;
@@ -873,7 +873,7 @@ namespace ObleNia
                         TransmitEnable = true;
                         Disconnect();
 
-                        if (Properties.Settings.Default.DEV_ID == 8)
+                        if (Properties.Settings.Default.DEV_ID == (int)DEVICES_ID.MR_ULT)
                         {
                             SetTime_BefehlCount = 0;
                             Thread.Sleep(100);
@@ -1046,8 +1046,8 @@ namespace ObleNia
                             if (transmitQueue.Count > 0){
                                 TransmitEnable = false;
 
-                                if (transmitQueue[0][3] == 0xF1)
-                                    currentMessage = CreateDataPacket(0x22, null, null, null, Command.WriteRTC);
+                                if (transmitQueue[0][3] == (byte)Command.WriteRTC)
+                                    currentMessage = CreateDataPacket(PCB_ID.MR_USB_HOST, null, null, null, Command.WriteRTC);
                                 else
                                 {
                                     currentMessage = new byte[transmitQueue[0].Length];

@@ -107,14 +107,14 @@ namespace ObleNia
                                 switch (cda.Source.devID)
                                 {
                                     // MR_EXPERT
-                                    case 7:
+                                    case (int)DEVICES_ID.MR_EXP:
                                         foreach (SourceFolderData s in AllExistedSources)
                                         {
                                             SourceFolderData sf = s;
 
                                             if (sf.Name == cda.Source.Name)
                                             {
-                                                if (sf.devID == 7)
+                                                if (sf.devID == (int)DEVICES_ID.MR_EXP)
                                                 {
                                                     cda.Source.Basis = sf.Basis;
                                                     cda.Source.HMI = sf.HMI;
@@ -126,14 +126,14 @@ namespace ObleNia
                                         }
                                         break;
                                     // SELVENIA
-                                    case 8:
+                                    case (int)DEVICES_ID.MR_ULT:
                                         foreach (SourceFolderData s in AllExistedSources)
                                         {
                                             SourceFolderData sf = s;
 
                                             if (sf.Name == cda.Source.Name)
                                             {
-                                                if (sf.devID == 8)
+                                                if (sf.devID == (int)DEVICES_ID.MR_ULT)
                                                 {
                                                     cda.Source.Basis = sf.Basis;
                                                     cda.Source.HMI = sf.HMI;
@@ -221,7 +221,7 @@ namespace ObleNia
                             {
                                 // Any device name other than MR_EXPERT maps to 8, so this helper
                                 // only distinguishes the two known tags.
-                                DeviceAssignment devAss = new DeviceAssignment(lNode.Name, matNr_tmp, srcFolder_tmp, (device == "MR_EXPERT" ? 7 : 8));
+                                DeviceAssignment devAss = new DeviceAssignment(lNode.Name, matNr_tmp, srcFolder_tmp, (device == "MR_EXPERT" ? (int)DEVICES_ID.MR_EXP : (int)DEVICES_ID.MR_ULT));
 
                                 devAssignments.Add(devAss);
                             }

@@ -20,12 +20,12 @@ namespace ObleNia
         private FormSetting set;
 
         public static string com;
-        private byte[] EMPTY_QR_CODE = new byte[38];
+        private byte[] EMPTY_QR_CODE = new byte[ConfigFileHandler.SCANN_DATA_LENGHT];
         private bool DeletQRCodeInfosFlag = false;
         private bool ProgrammInit = true;
         private ConnectionHandler comHandler;
         private ConfigData ScannData;
-        private byte[] ScannDataArr = new byte[38];
+        private byte[] ScannDataArr = new byte[ConfigFileHandler.SCANN_DATA_LENGHT];
 
         
         private DeviceAssignmentLoader dal;
@@ -101,7 +101,7 @@ namespace ObleNia
             if (!ObleNia.Properties.Settings.Default.START_WITH_SCANNER)
             {
                 string device = this.comboBoxDeviceType.Text;
-                DeviceAssignment folder = new DeviceAssignment(device, "0", comboBoxSW_Vers.Text, device == "MR_EXPERT" ? 7 : 8);
+                DeviceAssignment folder = new DeviceAssignment(device, "0", comboBoxSW_Vers.Text, device == "MR_EXPERT" ? (int)DEVICES_ID.MR_EXP : (int)DEVICES_ID.MR_ULT);
                 SourceLoader.LoadSourceFromFolder_OnlyHMI(System.IO.Directory.GetCurrentDirectory(),
                     comboBoxSW_Vers.Text,
                     deviceType,
@@ -148,7 +148,7 @@ namespace ObleNia
                             if (CurrentSourceFolder == null)
                             {
                                 string device = this.comboBoxDeviceType.Text;
-                                CurrentSourceFolder = new DeviceAssignment(device, "0", comboBoxSW_Vers.Text, device == "MR_EXPERT" ? 7 : 8);
+                                CurrentSourceFolder = new DeviceAssignment(device, "0", comboBoxSW_Vers.Text, device == "MR_EXPERT" ? (int)DEVICES_ID.MR_EXP : (int)DEVICES_ID.MR_ULT);
                             }
                             SourceLoader.LoadSourceFromFolder(updateserverPath,
                                 comboBoxSW_Vers.Text,
@@ -243,7 +243,7 @@ namespace ObleNia
             }
             else
             {
-                byte[] data = comHandler.CreateDataPacket(0x20, null, null, null, ConnectionHandler.Command.JumpToApp);
+                byte[] data = comHandler.CreateDataPacket(PCB_ID.MR_HMI, null, null, null, ConnectionHandler.Command.JumpToApp);
                 comHandler.serialport.Transmit(data);
                 comHandler.Disconnect();
             }
@@ -296,7 +296,7 @@ namespace ObleNia
 
             // Index 0 maps to device ID 7 and index 1 to ID 8. This depends on the item order in
             // the designer.
-            ObleNia.Properties.Settings.Default.DEV_ID = comboBoxDeviceType.SelectedIndex + 0x07; // selected = 0: MR_EXPERT --> Device ID = 7; selected = 1: SELVENIA -->; Device ID = 8
+            ObleNia.Properties.Settings.Default.DEV_ID = comboBoxDeviceType.SelectedIndex + (int)DEVICES_ID.MR_EXP; // selected = 0: MR_EXPERT --> Device ID = 7; selected = 1: SELVENIA -->; Device ID = 8
             ObleNia.Properties.Settings.Default.Save();
 
             int deviceType = ObleNia.Properties.Settings.Default.DEV_ID; // lese Device ID
@@ -304,15 +304,15 @@ namespace ObleNia
             // data.
             switch (deviceType)
             {
-                case 0x07:
-                case 0x08: Microcontroller.SetDevice("18F47K42"); break;
+                case (int)DEVICES_ID.MR_EXP:
+                case (int)DEVICES_ID.MR_ULT: Microcontroller.SetDevice("18F47K42"); break;
                 default: Microcontroller.SetDevice("18F45K22"); break;
             }
 
             switch (deviceType)
             {
-                case 0x07:
-                case 0x08: BootloaderInformations.Set("18F47K42"); break;
+                case (int)DEVICES_ID.MR_EXP:
+                case (int)DEVICES_ID.MR_ULT: BootloaderInformations.Set("18F47K42"); break;
                 default: BootloaderInformations.Set("18F45K22"); break;
             }
 
@@ -322,7 +322,7 @@ namespace ObleNia
 
                 if (!ObleNia.Properties.Settings.Default.START_WITH_SCANNER)
                 {
-                    CurrentSourceFolder = new DeviceAssignment(device, "0", comboBoxSW_Vers.Text, device == "MR_EXPERT" ? 7 : 8);
+                    CurrentSourceFolder = new DeviceAssignment(device, "0", comboBoxSW_Vers.Text, device == "MR_EXPERT" ? (int)DEVICES_ID.MR_EXP : (int)DEVICES_ID.MR_ULT);
                     SourceLoader.LoadSourceFromFolder(System.IO.Directory.GetCurrentDirectory(),
                         comboBoxSW_Vers.Text,
                         deviceType,
@@ -385,7 +385,7 @@ namespace ObleNia
                 if (!ObleNia.Properties.Settings.Default.START_WITH_SCANNER)
                 {
                     string device = this.comboBoxDeviceType.Text;
-                    CurrentSourceFolder = new DeviceAssignment(device, "0", comboBoxSW_Vers.Text, device == "MR_EXPERT" ? 7 : 8);
+                    CurrentSourceFolder = new DeviceAssignment(device, "0", comboBoxSW_Vers.Text, device == "MR_EXPERT" ? (int)DEVICES_ID.MR_EXP : (int)DEVICES_ID.MR_ULT);
                     SourceLoader.LoadSourceFromFolder(System.IO.Directory.GetCurrentDirectory(),
                         comboBoxSW_Vers.Text,
                         deviceType,
@@ -428,17 +428,17 @@ namespace ObleNia
                         // Konfigdaten laden
                         ScannData = new ConfigData();
                         string mat_nr = QRcodeInfos.MatNr;
-                        while (mat_nr.Length < 18)
+                        while (mat_nr.Length < ScannerEventHandler.MAT_NR_MAX_LENGTH)
                         {
                             mat_nr += '\0';
                         }
                         string ser_nr = QRcodeInfos.SerialNr;
-                        while (ser_nr.Length < 12)
+                        while (ser_nr.Length < ScannerEventHandler.SERIAL_NR_MAX_LENGTH)
                         {
                             ser_nr += '\0';
                         }
                         string prod_ord = QRcodeInfos.ProductionOrder;
-                        while(prod_ord.Length <8)
+                        while(prod_ord.Length < ScannerEventHandler.PRODUCT_ORDER_MAX_LENGTH)
                         {
                             prod_ord += '\0';
                         }
@@ -452,7 +452,7 @@ namespace ObleNia
                         // A dummy serial number replaces the record with the 0xFF block, and the
                         // flag also makes the Basis section clear its copy.
                         byte[] scannArr = DeletQRCodeInfosFlag ? EMPTY_QR_CODE : Converter.StringToByteArray(scann);
-                        ScannData.Add(scannArr, 90);
+                        ScannData.Add(scannArr, ConfigFileHandler.SCANN_DATA_START_ADDRESS);
 
                         // Application laden
                         if (btnLoad.Enabled)
@@ -649,7 +649,7 @@ namespace ObleNia
                     sendData[4] = (byte)(requestBlockSize & 0xFF);
                     Array.Copy(writeData, 0, sendData, 5, writeData.Length);
 
-                    byte[] packet = comHandler.CreateDataPacket(33, sendData, null, null, ConnectionHandler.Command.ProgramFlash);
+                    byte[] packet = comHandler.CreateDataPacket(PCB_ID.MR_BASIS, sendData, null, null, ConnectionHandler.Command.ProgramFlash);
                     comHandler.transmitQueue.Add(packet);
                 }
                 positionCounter += Microcontroller.WRITE_FLASH_BLOCKSIZE * requestBlockSize;
@@ -768,7 +768,7 @@ namespace ObleNia
                 txtDisplay.Text += "Fertigungsauftrag: " + QRcodeInfos.ProductionOrder + Environment.NewLine + Environment.NewLine;
 
                 //abfrage von bootversions-informationen
-                byte[] packet = comHandler.CreateDataPacket(32, null, null, null, ConnectionHandler.Command.ReadBootloaderVersion);
+                byte[] packet = comHandler.CreateDataPacket(PCB_ID.MR_HMI, null, null, null, ConnectionHandler.Command.ReadBootloaderVersion);
                 comHandler.transmitQueue.Add(packet);
 
                 #endregion
@@ -787,7 +787,7 @@ namespace ObleNia
 
                     // The erase is queued before any ProgramFlash packet so that the writes land
                     // on erased flash.
-                    packet = comHandler.CreateDataPacket(32, null, null, null, ConnectionHandler.Command.EreseFlash);
+                    packet = comHandler.CreateDataPacket(PCB_ID.MR_HMI, null, null, null, ConnectionHandler.Command.EreseFlash);
                     comHandler.transmitQueue.Add(packet);
 
                     // Gesamten Page-Speicher löschen
@@ -804,7 +804,7 @@ namespace ObleNia
                         {
                             byte[] programData = new Byte[position];
                             Array.Copy(data, programData, position);
-                            packet = comHandler.CreateDataPacket(32, programData, null, null, ConnectionHandler.Command.ProgramFlash);
+                            packet = comHandler.CreateDataPacket(PCB_ID.MR_HMI, programData, null, null, ConnectionHandler.Command.ProgramFlash);
                             comHandler.transmitQueue.Add(packet);
                             position = 0;
                         }
@@ -815,7 +815,7 @@ namespace ObleNia
                     {
                         byte[] programData = new Byte[position];
                         Array.Copy(data, programData, position);
-                        packet = comHandler.CreateDataPacket(32, programData, null, null, ConnectionHandler.Command.ProgramFlash);
+                        packet = comHandler.CreateDataPacket(PCB_ID.MR_HMI, programData, null, null, ConnectionHandler.Command.ProgramFlash);
                         comHandler.transmitQueue.Add(packet);
                         position = 0;
                     }
@@ -840,7 +840,7 @@ namespace ObleNia
                                                                (byte)((SourceData.Source.HMI.Memory[i].Size >> 8) & 0xFF),
                                                                (byte)((SourceData.Source.HMI.Memory[i].Size >> 16) & 0xFF),
                                                                (byte)((SourceData.Source.HMI.Memory[i].Size >> 24) & 0xFF));
-                            packet = comHandler.CreateDataPacket(32, null, startAddress, numberOfBytes, ConnectionHandler.Command.ReadCRC);
+                            packet = comHandler.CreateDataPacket(PCB_ID.MR_HMI, null, startAddress, numberOfBytes, ConnectionHandler.Command.ReadCRC);
                             comHandler.transmitQueue.Add(packet);
                         }
                     // Resets the CRC result and the reply index before the run starts, so a result
@@ -852,7 +852,7 @@ namespace ObleNia
                 #region ext Flash - Images
                 if (ObleNia.Properties.Settings.Default.IMAGES_CHECKED)
                 {
-                    packet = comHandler.CreateDataPacket(32, null, null, null, ConnectionHandler.Command.EraseDeviceConfig);
+                    packet = comHandler.CreateDataPacket(PCB_ID.MR_HMI, null, null, null, ConnectionHandler.Command.EraseDeviceConfig);
                     comHandler.transmitQueue.Add(packet);
 
                     comHandler.crcMutch = true;
@@ -867,7 +867,7 @@ namespace ObleNia
                     byte[] ImageData = SourceData.Source.Images.Data;
                     // The erase of the external flash is queued before the first WriteExtFlash,
                     // and EndOfWriteExtFlash comes after the last one.
-                    byte[] eraseData = comHandler.CreateDataPacket(32, null, null, null, ConnectionHandler.Command.EraseExtFlash);
+                    byte[] eraseData = comHandler.CreateDataPacket(PCB_ID.MR_HMI, null, null, null, ConnectionHandler.Command.EraseExtFlash);
                     comHandler.transmitQueue.Add(eraseData);
                     for (int i = 0; (i * incrament) < ImageData.Length; i++)
                     {
@@ -880,10 +880,10 @@ namespace ObleNia
                             }
                         }
                         Address dataAddress = new Address((byte)((i * incrament) & 0xFF), (byte)((((i * incrament)) >> 8) & 0xFF), (byte)((((i * incrament)) >> 16) & 0xFF), (byte)((((i * incrament)) >> 24) & 0xFF));
-                        packet = comHandler.CreateDataPacket(32, data, dataAddress, dataBytes, ConnectionHandler.Command.WriteExtFlash);
+                        packet = comHandler.CreateDataPacket(PCB_ID.MR_HMI, data, dataAddress, dataBytes, ConnectionHandler.Command.WriteExtFlash);
                         comHandler.transmitQueue.Add(packet);
                     }
-                    byte[] cmdEndOfWriteFlash = comHandler.CreateDataPacket(32, null, null, null, ConnectionHandler.Command.EndOfWriteExtFlash);
+                    byte[] cmdEndOfWriteFlash = comHandler.CreateDataPacket(PCB_ID.MR_HMI, null, null, null, ConnectionHandler.Command.EndOfWriteExtFlash);
                     comHandler.transmitQueue.Add(cmdEndOfWriteFlash);
                 }
                 #endregion
@@ -896,7 +896,7 @@ namespace ObleNia
                     {
                         Address startAdd = new Address((byte)(SourceData.Source.Config.configData.StartAddress[i] & 0xFF), (byte)((SourceData.Source.Config.configData.StartAddress[i] >> 8) & 0xFF), (byte)((SourceData.Source.Config.configData.StartAddress[i] >> 16) & 0xFF), (byte)((SourceData.Source.Config.configData.StartAddress[i] >> 24) & 0xFF));
                         NumberOfBytes bytesCount = new NumberOfBytes((byte)((SourceData.Source.Config.configData.EEPROM_Data[i].Length) & 0xFF), (byte)(((SourceData.Source.Config.configData.EEPROM_Data[i].Length) >> 8) & 0xFF), (byte)(((SourceData.Source.Config.configData.EEPROM_Data[i].Length) >> 16) & 0xFF), (byte)(((SourceData.Source.Config.configData.EEPROM_Data[i].Length) >> 24) & 0xFF));
-                        packet = comHandler.CreateDataPacket(32, SourceData.Source.Config.configData.EEPROM_Data[i], startAdd, bytesCount, ConnectionHandler.Command.WriteExternEEPROM);
+                        packet = comHandler.CreateDataPacket(PCB_ID.MR_HMI, SourceData.Source.Config.configData.EEPROM_Data[i], startAdd, bytesCount, ConnectionHandler.Command.WriteExternEEPROM);
                         comHandler.transmitQueue.Add(packet);
 
                         // With duplication enabled, each entry starting at or below numConfigEnd
@@ -907,7 +907,7 @@ namespace ObleNia
                         {
                             int offsetAddress = SourceData.Source.Config.configData.StartAddress[i] + (int)numConfigOffset.Value;
                             Address offsetStartAdd = new Address((byte)(offsetAddress & 0xFF), (byte)((offsetAddress >> 8) & 0xFF), (byte)((offsetAddress >> 16) & 0xFF), (byte)((offsetAddress >> 24) & 0xFF));
-                            packet = comHandler.CreateDataPacket(32, SourceData.Source.Config.configData.EEPROM_Data[i], offsetStartAdd, bytesCount, ConnectionHandler.Command.WriteExternEEPROM);
+                            packet = comHandler.CreateDataPacket(PCB_ID.MR_HMI, SourceData.Source.Config.configData.EEPROM_Data[i], offsetStartAdd, bytesCount, ConnectionHandler.Command.WriteExternEEPROM);
                             comHandler.transmitQueue.Add(packet);
                         }
                     }
@@ -922,14 +922,14 @@ namespace ObleNia
                 {
                     Address startAdd = new Address((byte)(ScannData.StartAddress[i] & 0xFF), (byte)((ScannData.StartAddress[i] >> 8) & 0xFF), (byte)((ScannData.StartAddress[i] >> 16) & 0xFF), (byte)((ScannData.StartAddress[i] >> 24) & 0xFF));
                     NumberOfBytes bytesCount = new NumberOfBytes((byte)((ScannData.EEPROM_Data[i].Length) & 0xFF), (byte)(((ScannData.EEPROM_Data[i].Length) >> 8) & 0xFF), (byte)(((ScannData.EEPROM_Data[i].Length) >> 16) & 0xFF), (byte)(((ScannData.EEPROM_Data[i].Length) >> 24) & 0xFF));
-                    packet = comHandler.CreateDataPacket(32, ScannData.EEPROM_Data[i], startAdd, bytesCount, ConnectionHandler.Command.WriteExternEEPROM);
+                    packet = comHandler.CreateDataPacket(PCB_ID.MR_HMI, ScannData.EEPROM_Data[i], startAdd, bytesCount, ConnectionHandler.Command.WriteExternEEPROM);
                     comHandler.transmitQueue.Add(packet);
 
                     if (chB_DuplicateConfig.Checked && ScannData.StartAddress[i] <= (int)numConfigEnd.Value)
                     {
                         int offsetAddress = ScannData.StartAddress[i] + (int)numConfigOffset.Value;
                         Address offsetStartAdd = new Address((byte)(offsetAddress & 0xFF), (byte)((offsetAddress >> 8) & 0xFF), (byte)((offsetAddress >> 16) & 0xFF), (byte)((offsetAddress >> 24) & 0xFF));
-                        packet = comHandler.CreateDataPacket(32, ScannData.EEPROM_Data[i], offsetStartAdd, bytesCount, ConnectionHandler.Command.WriteExternEEPROM);
+                        packet = comHandler.CreateDataPacket(PCB_ID.MR_HMI, ScannData.EEPROM_Data[i], offsetStartAdd, bytesCount, ConnectionHandler.Command.WriteExternEEPROM);
                         comHandler.transmitQueue.Add(packet);
                     }
                 }
@@ -944,10 +944,10 @@ namespace ObleNia
                     
                     // Packets for the Basis use target 33, and those for the HMI use 32. The Basis
                     // section repeats the version read and erase for its own target.
-                    byte[] cmdReadBootloaderVersion = comHandler.CreateDataPacket(33, null, null, null, ConnectionHandler.Command.ReadBootloaderVersion);
+                    byte[] cmdReadBootloaderVersion = comHandler.CreateDataPacket(PCB_ID.MR_BASIS, null, null, null, ConnectionHandler.Command.ReadBootloaderVersion);
                     comHandler.transmitQueue.Add(cmdReadBootloaderVersion);
 
-                    byte[] cmdEreseFlash = comHandler.CreateDataPacket(33, null, null, null, ConnectionHandler.Command.EreseFlash);
+                    byte[] cmdEreseFlash = comHandler.CreateDataPacket(PCB_ID.MR_BASIS, null, null, null, ConnectionHandler.Command.EreseFlash);
                     comHandler.transmitQueue.Add(cmdEreseFlash);
                     
                     WriteFlashMemory_MR_Basis(SourceData.Source.Basis.flashMemory);
@@ -957,19 +957,19 @@ namespace ObleNia
                     // once.
                     if (DeletQRCodeInfosFlag)
                     {
-                        byte[] qrCodeInfosWrite = comHandler.CreateDataPacket(33, EMPTY_QR_CODE, new Address(0,0,0,0), new NumberOfBytes((byte)EMPTY_QR_CODE.Length,0,0,0), ConnectionHandler.Command.WriteEEPROM);
+                        byte[] qrCodeInfosWrite = comHandler.CreateDataPacket(PCB_ID.MR_BASIS, EMPTY_QR_CODE, new Address(0,0,0,0), new NumberOfBytes((byte)EMPTY_QR_CODE.Length,0,0,0), ConnectionHandler.Command.WriteEEPROM);
                         comHandler.transmitQueue.Add(qrCodeInfosWrite);
                         DeletQRCodeInfosFlag = false;
                     }
                     
-                    packet = comHandler.CreateDataPacket(33, null, null, null, ConnectionHandler.Command.JumpToApp);
+                    packet = comHandler.CreateDataPacket(PCB_ID.MR_BASIS, null, null, null, ConnectionHandler.Command.JumpToApp);
                     comHandler.transmitQueue.Add(packet);
                 }
                 #endregion
                 #region Alle bisher gesendeten Befehle bestätigen lassen
                 // The final JumpToApp to target 32 stays last in the queue. The region name says
                 // it makes the device confirm all commands sent before it.
-                packet = comHandler.CreateDataPacket(32, null, null, null, ConnectionHandler.Command.JumpToApp);
+                packet = comHandler.CreateDataPacket(PCB_ID.MR_HMI, null, null, null, ConnectionHandler.Command.JumpToApp);
                 comHandler.transmitQueue.Add(packet);
                 #endregion
                 #region Transmit Thread marking -- programming process can beginn...

@@ -143,13 +143,13 @@ namespace ObleNia
 
                             case "MR_EXPERT":
 
-                                devID = 7;
+                                devID = (int)DEVICES_ID.MR_EXP;
                                 foundMatNr = true;
                                 break;
 
                             case "SELVENIA":
 
-                                devID = 8;
+                                devID = (int)DEVICES_ID.MR_ULT;
                                 foundMatNr = true;
                                 break;
                         }
@@ -185,11 +185,11 @@ namespace ObleNia
             bool valid = true;
 
             // MR_EXPERT or SELVENIA
-            if (devType == 7 || devType == 8)
+            if (devType == (int)DEVICES_ID.MR_EXP || devType == (int)DEVICES_ID.MR_ULT)
             {
                 // Maps device ID 7 to index 0 and 8 to index 1, so the combo box must list
                 // MR_EXPERT first and SELVENIA second.
-                comboBoxDeviceType.SelectedIndex = devType - 7;
+                comboBoxDeviceType.SelectedIndex = devType - (int)DEVICES_ID.MR_EXP;
             }
             else
             {
@@ -228,7 +228,7 @@ namespace ObleNia
             string dummy = matNr + serialNr + prodOrder;
             byte[] data = Converter.StringToByteArray(dummy);
 
-            cfgData.Add(data, 90);
+            cfgData.Add(data, ConfigFileHandler.SCANN_DATA_START_ADDRESS);
 
             return cfgData;
         }

@@ -175,7 +175,7 @@ namespace ObleNia
             if (datensatz != null)
             {
                 // Device IDs above 8 pass the check but load nothing.
-                if (devID <= 8)
+                if (devID <= (int)DEVICES_ID.MR_ULT)
                 {
                     if (hexFileHMI.Load(datensatz.HexFilePic32_HMI.Path))
                     {
@@ -249,7 +249,7 @@ namespace ObleNia
 
             if (datensatz != null)
             {
-                if (devID <= 8)
+                if (devID <= (int)DEVICES_ID.MR_ULT)
                 {
                     // The enable flags choose only what gets loaded; the check still requires
                     // exactly one HMI, Pic18, image and config file.

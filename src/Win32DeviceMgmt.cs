@@ -166,7 +166,7 @@ namespace ObleNia
                 DICS_FLAG_GLOBAL,
                 0,
                 DIREG_DEV,
-                0x0001      //(KEY_QUERY_VALUE)
+                KEY_QUERY_VALUE
                 );
 
             //check the value of the opened handle
