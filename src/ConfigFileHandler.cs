@@ -166,7 +166,7 @@ namespace ObleNia
                             // more, and C# masks int shift counts to 5 bits.
                             byte data = (byte)(cd.intData >> (8 * ((cd.intNumberOfBytes) - (i - cd.intAddress) - 1)));
 
-                            bool writeEnable = (cd.DataType == "NO_WRITE") ? false : true;
+                            bool writeEnable = cd.DataType != "NO_WRITE";
 
                             DataByte dataByte = new DataByte(data, writeEnable);
 

@@ -351,7 +351,7 @@ namespace ObleNia
         {
             if (serialport != null && opened)
             {
-                BreakState = serialport.SerialBreak(BreakState);
+                serialport.SerialBreak(BreakState);
             }
         }
 
@@ -822,8 +822,6 @@ namespace ObleNia
 
                 if (opened)
                 {
-                    bool stopMeasurement = false;
-
                     if (numberOfMessagesInQueue > 0)
                     {
                         if (timeMesurement)

@@ -45,8 +45,7 @@ namespace ObleNia
 
                 if (l1 != null && l2 != null)
                 {
-                    IEnumerable<DeviceAssignment> L = l1.Concat(l2);
-                    DeviceAssignmentList = L.ToList();
+                    DeviceAssignmentList = l1.Concat(l2).ToList();
 
                     // Folders are only loaded when a TextBox is supplied, since loading writes its
                     // log there; without one, assignments exist but their Source handlers stay
@@ -57,9 +56,8 @@ namespace ObleNia
                         // article numbers of one device is loaded once.
                         List<SourceFolderAssignment> l = new List<SourceFolderAssignment>();
 
-                        foreach (DeviceAssignment a in DeviceAssignmentList)
+                        foreach (DeviceAssignment cda in DeviceAssignmentList)
                         {
-                            DeviceAssignment cda = a;
                             bool b_add = true;
 
                             foreach (SourceFolderAssignment sf in l)
@@ -97,9 +95,8 @@ namespace ObleNia
                                 AllExistedSources.Add(sd);
                             }
 
-                            foreach (DeviceAssignment a in DeviceAssignmentList)
+                            foreach (DeviceAssignment cda in DeviceAssignmentList)
                             {
-                                DeviceAssignment cda = a;
 
                                 // Each assignment takes the handler objects by reference from the
                                 // matching loaded folder, so assignments sharing a folder share
@@ -108,9 +105,8 @@ namespace ObleNia
                                 {
                                     // MR_EXPERT
                                     case (int)DEVICES_ID.MR_EXP:
-                                        foreach (SourceFolderData s in AllExistedSources)
+                                        foreach (SourceFolderData sf in AllExistedSources)
                                         {
-                                            SourceFolderData sf = s;
 
                                             if (sf.Name == cda.Source.Name)
                                             {
@@ -127,9 +123,8 @@ namespace ObleNia
                                         break;
                                     // SELVENIA
                                     case (int)DEVICES_ID.MR_ULT:
-                                        foreach (SourceFolderData s in AllExistedSources)
+                                        foreach (SourceFolderData sf in AllExistedSources)
                                         {
-                                            SourceFolderData sf = s;
 
                                             if (sf.Name == cda.Source.Name)
                                             {
@@ -155,9 +150,8 @@ namespace ObleNia
                         if (l1.Count != 0)
                         {
                             txt.Text = txt.Text + Environment.NewLine + "MR_EXPERT:" + Environment.NewLine;
-                            foreach (DeviceAssignment a in l1)
+                            foreach (DeviceAssignment cda in l1)
                             {
-                                DeviceAssignment cda = a;
                                 txt.Text = txt.Text + cda.MatNr + ": Source folder - " + cda.Source.Name + Environment.NewLine;
                             }
                         }
@@ -165,9 +159,8 @@ namespace ObleNia
                         if (l2.Count != 0)
                         {
                             txt.Text = txt.Text + Environment.NewLine + "SELVENIA:" + Environment.NewLine;
-                            foreach (DeviceAssignment a in l2)
+                            foreach (DeviceAssignment cda in l2)
                             {
-                                DeviceAssignment cda = a;
                                 txt.Text = txt.Text + cda.MatNr + ": Source folder - " + cda.Source.Name + Environment.NewLine;
                             }
                         }

@@ -645,7 +645,7 @@ namespace ObleNia
                     sendData[0] = (byte)((positionCounter) & 0xFF);
                     sendData[1] = (byte)((positionCounter >> 8) & 0xFF);
                     sendData[2] = (byte)((positionCounter >> 16) & 0xFF);
-                    sendData[3] = (byte)0;
+                    sendData[3] = 0;
                     sendData[4] = (byte)(requestBlockSize & 0xFF);
                     Array.Copy(writeData, 0, sendData, 5, writeData.Length);
 
@@ -783,7 +783,7 @@ namespace ObleNia
                     // record that takes the fill from 3990 to 4020 triggers a 4020-byte
                     // ProgramFlash packet. The 96-byte margin is what lets one more record fit in
                     // the buffer before a flush.
-                    int MaxStackSize = ((int)Images.EXT_FLASH_DATA_SIZE - 96);
+                    int MaxStackSize = Images.EXT_FLASH_DATA_SIZE - 96;
 
                     // The erase is queued before any ProgramFlash packet so that the writes land
                     // on erased flash.
@@ -876,7 +876,7 @@ namespace ObleNia
                         {
                             if (position++ < ImageData.Length)
                             {
-                                data[j] = (byte)ImageData[(int)((i * incrament) + j)];
+                                data[j] = ImageData[(int)((i * incrament) + j)];
                             }
                         }
                         Address dataAddress = new Address((byte)((i * incrament) & 0xFF), (byte)((((i * incrament)) >> 8) & 0xFF), (byte)((((i * incrament)) >> 16) & 0xFF), (byte)((((i * incrament)) >> 24) & 0xFF));
@@ -1028,7 +1028,7 @@ namespace ObleNia
         /// </summary>
         private void rB_BasisVers1_0_CheckedChanged(object sender, EventArgs e)
         {
-            Properties.Settings.Default.BASIS_BTL_VERS_1_0 = rB_BasisVers1_0.Checked ? true : false;
+            Properties.Settings.Default.BASIS_BTL_VERS_1_0 = rB_BasisVers1_0.Checked;
             Properties.Settings.Default.Save();
             Images.EXT_FLASH_DATA_SIZE = Properties.Settings.Default.BASIS_BTL_VERS_1_0 ? 4 * 1024 : 32 * 1024;
         }

@@ -85,17 +85,6 @@ namespace ObleNia
                             return false;
                         }
                         hexData.Add(byteArray);
-
-                        String hexLine = ":";
-                        for(int i=1; i<line.Length; ++i)
-                        {
-                            if ((i % 2) != 0)
-                            {
-                                hexLine += " ";
-                            }
-                            hexLine += line[i];
-                        }
-                        hexLine = "";
                     }
                 }
                 if (streamReader != null)

@@ -113,7 +113,7 @@ namespace ObleNia
 
             try
             {
-                object resourData = (object)Properties.Resources.ResourceManager.GetObject(source);
+                object resourData = Properties.Resources.ResourceManager.GetObject(source);
                 
                 // Wenn die Ressource ein byte-Array ist, direkt verwenden
                 if (resourData is byte[])

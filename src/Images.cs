@@ -35,10 +35,6 @@ namespace ObleNia
                 bR = new BinaryReader(File.OpenRead(source));
                 long length = bR.BaseStream.Length;
 
-                // The local copy is used in place of the static field so the arithmetic below runs
-                // in long.
-                long EXT_FLASH_DATA_SIZE = ObleNia.Images.EXT_FLASH_DATA_SIZE;
-
                 if ((length % EXT_FLASH_DATA_SIZE) != 0)
                 {
                     length = ((length / EXT_FLASH_DATA_SIZE) + 1) * EXT_FLASH_DATA_SIZE;
